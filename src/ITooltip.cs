@@ -1,0 +1,4 @@
+public interface ITooltip
+{
+    string GetTooltip();
+}

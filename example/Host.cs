@@ -16,6 +16,7 @@ public static class Host
 {
     public static void Start(string scene = "MainMenu")
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Scenes.Register();
         SceneManager.LoadScene(scene);
         Frame();

@@ -14,13 +14,7 @@ namespace UnityEngine
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Transform parent
-        {
-            get => m_Parent;
-            set => SetParent(value);
-        }
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
+        public Transform parent => m_Parent;
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {

@@ -57,6 +57,8 @@ public abstract class GameTest : IDisposable
     {
         Console.SetOut(_console);
         File.Delete(SavePath);
+        Preferences.InteractionRequiresSelection = true;
+        Preferences.SwipeGesturesInverted = false;
         // A tutorial left unfinished would still hear the kitchen's calls in the next test's scene.
         typeof(TutorialManager).GetProperty("Instance").SetValue(null, null);
     }

@@ -73,15 +73,8 @@ public class KitchenTests : GameTest
         Assert.Contains("camera CustomerCam\n", Play("swipe 0 100", "look"));
 
         Preferences.SwipeGesturesInverted = true;
-        try
-        {
-            Assert.Contains("camera KitchenCam\n", Play("swipe 0 100", "look"));
-            Assert.Contains("camera StoveCam\n", Play("swipe -100 0", "look"));
-        }
-        finally
-        {
-            Preferences.SwipeGesturesInverted = false;
-        }
+        Assert.Contains("camera KitchenCam\n", Play("swipe 0 100", "look"));
+        Assert.Contains("camera StoveCam\n", Play("swipe -100 0", "look"));
     }
 
     [Fact]
@@ -102,14 +95,7 @@ public class KitchenTests : GameTest
     {
         Start("jallera");
         Preferences.InteractionRequiresSelection = false;
-        try
-        {
-            Assert.Contains("text InventoryText: 1. Apple: 1", Play("click Apples", "look"));
-        }
-        finally
-        {
-            Preferences.InteractionRequiresSelection = true;
-        }
+        Assert.Contains("text InventoryText: 1. Apple: 1", Play("click Apples", "look"));
     }
 
     [Fact]

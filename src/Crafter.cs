@@ -160,6 +160,7 @@ public class Crafter : MonoBehaviour, IInteractable, ITooltip
                 else
                 {
                     _isFoodDestroying = true;
+                    _craftingInProgress = false;
                 }
                 
                 if (cookingParticlesPrefab != null)
@@ -183,7 +184,7 @@ public class Crafter : MonoBehaviour, IInteractable, ITooltip
 
 
             if (!_isSelected || _justDeposited || _foodObjects.Count == 0) return;
-            player.PickUpItem(_foodObjects[^1].item);
+            if (!player.PickUpItem(_foodObjects[^1].item)) return;
             _inventory.RemoveItemStack(new ItemStack(_foodObjects[^1].item, 1));
             Destroy(_foodObjects[^1].gameObject);
             _foodObjects.RemoveAt(_foodObjects.Count - 1);
@@ -196,7 +197,7 @@ public class Crafter : MonoBehaviour, IInteractable, ITooltip
     {
         if (_isFoodDestroying)
         {
-            var readyForCombine = false;
+            var readyForCombine = _foodObjects.All(foodObject => !foodObject.gameObject);
             foreach (var foodObject in _foodObjects)
             {
                 var food = foodObject.gameObject;
@@ -220,6 +221,10 @@ public class Crafter : MonoBehaviour, IInteractable, ITooltip
                         if (_player.CanPickUpItem(_inCrafting[0].item))
                         {
                             _player.PickUpItem(_inCrafting[0].item);
+                        }
+                        else
+                        {
+                            _inventory.PutItemStackCollection(_inCrafting);
                         }
 
                         break;

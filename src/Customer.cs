@@ -188,6 +188,7 @@ public class Customer : MonoBehaviour, IInteractable, ITooltip
                 SpawnReactionVFX(happyVFXPrefab);
 
                 Debug.Log("Customer happy! Meal accepted.");
+                GetComponent<Collider>().enabled = false;
 
                 // Give Food
                 player.TakeItem(food);

@@ -30,6 +30,7 @@ public class HighlightAllButton : MonoBehaviour
 
     void ToggleHighlightAll()
     {
+        allInteractables.RemoveAll(interactable => !(interactable as MonoBehaviour));
         if (!highlighted) {
             foreach (var interactable in allInteractables)
             {

@@ -47,6 +47,11 @@ public class RecipeBook : MonoBehaviour
             .Select(recipe => recipe as DishRecipe)
             .ToList();
 
+        foreach (Transform child in recipeButtonsContent.transform)
+        {
+            Destroy(child.gameObject);
+        }
+
         foreach (var recipe in _allRecipes)
         {
             GameObject recipeButton = Instantiate(recipeButtonPrefab, recipeButtonsContent.transform);

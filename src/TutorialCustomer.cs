@@ -35,7 +35,8 @@ public class TutorialCustomer : MonoBehaviour, IInteractable, ITooltip
                 Debug.Log("TutorialCustomer happy! Meal accepted.");
                 player.TakeItem(currentItemHeld);
                 wasDestroyed = true;
-                Destroy(gameObject);
+                GetComponent<Collider>().enabled = false;
+                Destroy(gameObject, 3f);
                 tutorialManager.RecordHappyCustomer();
                 
             }

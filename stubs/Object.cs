@@ -46,6 +46,12 @@ namespace UnityEngine
                 .ToArray();
     }
 
+    // What a script gets, as in Unity, when it uses an engine object that has been destroyed.
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public enum FindObjectsInactive { Exclude, Include }
 
     public enum FindObjectsSortMode { None, InstanceID }

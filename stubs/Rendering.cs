@@ -43,7 +43,9 @@ namespace UnityEngine
             materials.AddRange(m_Materials);
         }
 
-        public void SetMaterials(List<Material> materials) => m_Materials = new List<Material>(materials);
+        public void SetMaterials(List<Material> materials) => m_Materials = destroyed
+            ? throw new MissingReferenceException($"The {GetType().Name} of {name} has been destroyed but you are still trying to access it.")
+            : new List<Material>(materials);
     }
 
     public class MeshRenderer : Renderer

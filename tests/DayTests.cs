@@ -55,6 +55,8 @@ public class DayTests : GameTest
         Assert.Contains("Customer happy! Meal accepted.", served);
         Assert.Contains("text InventoryText: Inventory", served);
         Assert.Equal(1, SaveSystem.LoadGame().totalHappyCustomers);
+        Assert.Contains("text InventoryText: 1. Apple: 1", Play("click Apples", "click Customer(Clone)", "look"));
+        Assert.Equal(1, SaveSystem.LoadGame().totalHappyCustomers);
         Assert.DoesNotContain("departure", Play("wait 2.9"));
         Assert.Contains("Customer: Reached exit point, destroyed", Play("wait 6"));
     }
@@ -102,7 +104,9 @@ public class DayTests : GameTest
 
         Play("click RecipeBook", "press Apple Puree");
         unlocker.UpdateAvailableRecipes();
-        Assert.Contains("text RecipeText: No recipe selected", Look());
+        var refreshed = Play("wait 0.1", "look");
+        Assert.Contains("text RecipeText: No recipe selected", refreshed);
+        Assert.Contains("HighlightButton, Apple Puree\n", refreshed);
     }
 
     [Fact]

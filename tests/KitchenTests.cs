@@ -19,6 +19,20 @@ public class KitchenTests : GameTest
     }
 
     [Fact]
+    public void AStationWithoutAnAnimatorOrFoodObjectsDeliversAndCraftsAgain()
+    {
+        Start("jallera");
+        Object.Destroy(Find<Crafter>().GetComponent<Animator>());
+        Play("click Apples", "click Apples", "click CuttingBoard", "click CuttingBoard", "click CuttingBoard", "wait 0.1");
+        Assert.Contains("text InventoryText: 1. Sliced Apple: 1", Look());
+
+        Play("click TrashBin", "click TrashBin", "click Apples", "click Apples");
+        Find<Player>().CurrentItemHeld().prefab = null;
+        Play("click CuttingBoard", "click CuttingBoard", "click CuttingBoard", "wait 0.1");
+        Assert.Contains("text InventoryText: 1. Sliced Apple: 1", Look());
+    }
+
+    [Fact]
     public void AStationCraftsNoRecipeOfALaterDayAndGivesTheLastItemBack()
     {
         Start("jallera");
@@ -142,5 +156,8 @@ public class KitchenTests : GameTest
         Assert.Contains(all, Play("press HighlightButton", "look"));
         Assert.Contains("highlighted: \n", Play("press HighlightButton", "look"));
         Assert.Contains(all, Play("press HighlightButton", "look"));
+
+        Play("press HighlightButton", "click Cheese", "click Cheese");
+        Assert.Contains("highlighted: Apples, Counter, CuttingBoard, Pot, TrashBin\n", Play("press HighlightButton", "look"));
     }
 }

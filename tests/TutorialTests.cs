@@ -31,6 +31,8 @@ public class TutorialTests : GameTest
         Assert.Contains("highlighted: Pot, TrashBin", trash);
         Assert.Contains("text HintText: Tap the customer", Play("wait 3", "look"));
         Assert.Contains("text TutorialText: All set! Ready to start Day 1?", Play("click TutorialCustomer(Clone)", "look"));
+        Assert.Contains("text Speech: Thank you! This is perfect!\n", Play("wait 1.5", "look"));
+        Assert.DoesNotContain("Speech", Play("wait 2", "look"));
 
         Play("press Continue");
         Assert.Equal("jallera", SceneManager.GetActiveScene().name);

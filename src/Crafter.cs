@@ -151,7 +151,7 @@ public class Crafter : MonoBehaviour, IInteractable, ITooltip
 
                     }
 
-                    if ((bool)GetComponent<AudioSource>())
+                    if (GetComponent<AudioSource>())
                     {
                         GetComponent<AudioSource>().Play();
                     }

@@ -46,7 +46,7 @@ public class BookInteractable : MonoBehaviour, IInteractable, ITooltip
         }
         else
         {
-            Interact(player, out var wasDestroyed);
+            Interact(player, out _);
             _isOpen = true;
         }
     }
@@ -68,7 +68,7 @@ public class BookInteractable : MonoBehaviour, IInteractable, ITooltip
         }
         else
         {
-            Interact(player, out var wasDestroyed);
+            Interact(player, out _);
         }
     }
 

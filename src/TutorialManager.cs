@@ -182,8 +182,7 @@ public class TutorialManager : MonoBehaviour
         tc.dietaryNeeds   = DietaryProfile.BabySoftFood;
         tc.tutorialManager = this;
 
-        var prevCam = _cinemachineBrain.ActiveVirtualCamera as CinemachineVirtualCameraBase;
-        _prevCamera = prevCam;
+        _prevCamera = _cinemachineBrain.ActiveVirtualCamera as CinemachineVirtualCameraBase;
         if (_prevCamera != null) _prevCamera.gameObject.SetActive(false);
         customerCamera.gameObject.SetActive(true);
         hintText.text = "A customer has arrived… let’s see what they need.";
@@ -278,8 +277,7 @@ public class TutorialManager : MonoBehaviour
     void BeginTrashHighlight()
     {
         // Switch to the trash-bin camera
-        var activeVcam = _cinemachineBrain.ActiveVirtualCamera as CinemachineVirtualCameraBase;
-        _prevCamera = activeVcam;
+        _prevCamera = _cinemachineBrain.ActiveVirtualCamera as CinemachineVirtualCameraBase;
         if (_prevCamera != null)
             _prevCamera.gameObject.SetActive(false);
         trashcanCamera.gameObject.SetActive(true);

@@ -9,9 +9,6 @@ public class FadeInRawImage : MonoBehaviour
 
     private void Start()
     {
-        var c = rawImage.color;
-        c.a = 1f;
-
         StartCoroutine(FadeOut());
     }
 

@@ -42,16 +42,16 @@ public class Player : MonoBehaviour
         get { return inventoryCapacity; }
     }
 
-    private CameraNavigation _mCurCameraNavigation;
+    private CameraNavigation _curCameraNavigation;
     private static Player Instance {get; set;}
     
     private CameraNavigation
         CurCameraNavigation
     {
-        get => _mCurCameraNavigation;
+        get => _curCameraNavigation;
         set
         {
-            _mCurCameraNavigation = value;
+            _curCameraNavigation = value;
             ChangeNavigation();
         } 
     }
